@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class HitboxScript : MonoBehaviour
+{
+
+    public Animator characterAnimator;
+
+    /// <summary>
+    /// Hit pairs are matched by exact GameObject names, so renaming a hitbox or hit area stops that
+    /// pair from registering. The components are looked up on the parents of the struck area.
+    /// </summary>
+    private void OnTriggerEnter(Collider other)
+    {
+        if (gameObject.name == "Hitbox Player" && other.gameObject.name == "HIT AREA ENEMY")
+        {
+            other.gameObject.GetComponentInParent<Animator>().CrossFade("Hit Med",0);
+            other.gameObject.GetComponentInParent<EnemyAIScript>().DecreaseHealth();
+            SoundManager.instance.hitSound.Play();
+        }
+        else if(gameObject.name == "Hitbox Enemy" && other.gameObject.name == "HIT AREA PLAYER")
+        {
+            // Before damage is applied, a hit on the player forces it out of crouch in both the
+            // animator and PlayerControl and resets hitNum and canHit.
+            other.gameObject.GetComponentInParent<Animator>().CrossFade("Hit Med",0);
+            other.gameObject.GetComponentInParent<Animator>().SetBool("isCrouching", false);
+            other.gameObject.GetComponentInParent<PlayerControl>().isCrouching = false;
+            other.gameObject.GetComponentInParent<PlayerControl>().hitNum = 0;
+            other.gameObject.GetComponentInParent<PlayerControl>().canHit = true;
+            other.gameObject.GetComponentInParent<PlayerScript>().DecreaseHealth();
+            SoundManager.instance.hitSound.Play();
+        }else if (gameObject.name == "Hitbox Player Kick" && other.gameObject.name == "HIT AREA ENEMY")
+        {
+            other.gameObject.GetComponentInParent<Animator>().CrossFade("Hit Kick",0);
+            other.gameObject.GetComponentInParent<EnemyAIScript>().DecreaseHealth();
+            SoundManager.instance.hitSound.Play();
+        }
+
+    }
+
+
+}
