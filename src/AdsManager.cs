@@ -55,6 +55,7 @@ public class AdsManager : MonoBehaviour
         else
         {
             Destroy(this.gameObject);
+            return;
         }
         #endregion
 
@@ -688,4 +689,31 @@ public class AdsManager : MonoBehaviour
     }
     #endregion
 
+}
+
+public enum AdsPositions
+{
+    TopLeft,
+    TopCenter,
+    TopRight,
+    MiddleLeft,
+    MiddleCenter,
+    MiddleRight,
+    BottomLeft,
+    BottomCenter,
+    BottomRight
+}
+
+public enum AdsType
+{
+    Banner,
+    MediumRectangle,
+    SmartBanner
+}
+
+public enum AdsCondition
+{
+    LevelComplete,
+    LevelFail,
+    LevelPaused
 }

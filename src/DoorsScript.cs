@@ -119,6 +119,7 @@ public class DoorsScript : MonoBehaviour
                 doorOpennedInside = true;
             }
         }
+        StartCoroutine(CloseDoor());
     }
 
     /// <summary>

@@ -265,8 +265,8 @@ public class GameplayManager : MonoBehaviour
         Time.timeScale = 0;
         PausePanel.gameObject.SetActive(true);
         PausePanel.SetTrigger("Show Panel");
-        MenuSettingsManager.instance.GetSoundAndMusic();
-        MenuSettingsManager.instance.GetGraphics();
+        GameplaySettingsManager.instance.GetSoundAndMusic();
+        GameplaySettingsManager.instance.GetGraphics();
         GameplayAds.instance.PauseAds();
     }
 

@@ -96,12 +96,11 @@ public class PlayerControl : MonoBehaviour
             }
         }
 
-        // Any run toggle, on or off, forces a standing pose, so isCrouching is set false in the
-        // Animator only. The isCrouching field is left as it was, so the next C press may flip it
-        // to the unexpected value.
+        // Any run toggle, on or off, forces a standing pose, in the Animator and in isCrouching.
         if (CF2Input.GetKeyUp(KeyCode.LeftShift))
         {
             isRunning = !isRunning;
+            isCrouching = false;
             GetComponent<Animator>().SetBool("isRunning", isRunning);
             GetComponent<Animator>().SetBool("isCrouching", false);
             col.center = new Vector3(col.center.x, 0.94f, col.center.z);
@@ -124,8 +123,7 @@ public class PlayerControl : MonoBehaviour
 
 
         // While this flag is set, the player keeps facing the enemy and retriggers the walk every
-        // frame. Nothing in this file clears the flag, so the enemy must be assigned before X is
-        // pressed.
+        // frame, until AssassninateEnemy clears it. The enemy must be assigned before X is pressed.
         if(moveToAssassinatePoint)
         {
             transform.LookAt(enemy.gameObject.transform.position);
@@ -147,6 +145,7 @@ public class PlayerControl : MonoBehaviour
 
     public void AssassninateEnemy()
     {
+        moveToAssassinatePoint = false;
 
         // The agent and hit boxes are switched off only when all three hit objects are set; if any
         // is missing, the takedown still plays but the enemy's agent keeps running.
