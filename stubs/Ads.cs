@@ -1,6 +1,6 @@
 // Stand-ins for the ad services (admob, UnityEngine.Advertisements, Heyzap, StartApp): not the SDKs
-// and no network. They keep the state their callers read and print a line for each banner or ad
-// shown. Offline, no network has an ad: loads and fetches leave it not ready and a Heyzap fetch
+// and no network. They keep the state their callers read and print a line for each set-up, banner
+// or ad shown. Offline, no network has an ad: loads and fetches leave it not ready and a Heyzap fetch
 // tells its listener "fetch_failed". Only a test's own call (Give...) gives a network an ad; a
 // shown ad is used up.
 using System;
@@ -92,19 +92,9 @@ namespace UnityEngine.Advertisements
         const string DefaultPlacement = "video";
         static readonly Dictionary<string, ShowResult> ready = new Dictionary<string, ShowResult>();
 
-        public static string gameId { get; private set; }
+        internal static void Reset() => ready.Clear();
 
-        internal static void Reset()
-        {
-            ready.Clear();
-            gameId = null;
-        }
-
-        public static void Initialize(string id)
-        {
-            gameId = id;
-            Engine.Print("Unity Ads initialised: game " + id);
-        }
+        public static void Initialize(string id) => Engine.Print("Unity Ads initialised: game " + id);
 
         public static bool IsReady() => IsReady(DefaultPlacement);
         public static bool IsReady(string placementId) => ready.ContainsKey(placementId);
@@ -126,17 +116,10 @@ namespace Heyzap
 {
     public static class HeyzapAds
     {
-        public static string publisherId { get; private set; }
-
-        public static void Start(string id, int options)
-        {
-            publisherId = id;
-            Engine.Print("Heyzap started: publisher " + id);
-        }
+        public static void Start(string id, int options) => Engine.Print("Heyzap started: publisher " + id);
 
         internal static void Reset()
         {
-            publisherId = null;
             HZInterstitialAd.available = false;
             HZIncentivizedAd.available = false;
             HZIncentivizedAd.listener = null;

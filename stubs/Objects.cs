@@ -115,7 +115,6 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
         public T GetComponent<T>() => go.GetComponent<T>();
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
@@ -169,7 +168,6 @@ namespace UnityEngine
 
         public Vector3 forward => rotation * Vector3.forward;
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         /// <summary>Keeps the world position and rotation, as Unity's SetParent does by default.</summary>

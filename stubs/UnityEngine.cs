@@ -190,9 +190,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random generator = new System.Random();
-
-        public static void InitState(int seed) => generator = new System.Random(seed);
+        static readonly System.Random generator = new System.Random();
 
         /// <summary>Excludes max.</summary>
         public static int Range(int min, int max) => max > min ? generator.Next(min, max) : min;
@@ -265,7 +263,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -292,7 +289,7 @@ namespace UnityEngine
                 if (t <= maxDistance && t < best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { collider = c, point = origin + d * t, distance = t };
+                    hitInfo = new RaycastHit { collider = c, point = origin + d * t };
                 }
             }
             return hitInfo.collider != null;

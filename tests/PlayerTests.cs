@@ -137,7 +137,7 @@ public class PlayerTests : GameTest
     public void HitBoxesHurtOnlyTheirTargets()
     {
         Start(5);
-        var fighter = EnemyAIScript.instance == Find<EnemyAIScript>("Enemy") ? Find<EnemyAIScript>("EnemyFight") : null;
+        var fighter = Find<EnemyAIScript>("EnemyFight");
         Run("enter \"Hitbox Player\" \"EnemyFight/HIT AREA ENEMY\"");
         Assert.Equal(0.75f, fighter.health);
         Assert.True(Find<Animator>("EnemyFight").GetCurrentAnimatorStateInfo(0).IsName("Hit Med"));
