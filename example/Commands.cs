@@ -86,9 +86,15 @@ public class Commands
         if (name == "PlayerPrefs") return Engine.PlayerPref(member);
         if (name == "Time" && member == "timeScale") return Time.timeScale;
         if (name == "Scene" && member == "name") return SceneManager.GetActiveScene().name;
-        var (owner, info) = Member(Find(name), member);
+        var target = Find(name);
+        var animator = target.GetComponent<Animator>();
+        if (animator != null && !HasMember(target, member)) return Engine.Parameter(animator, member);
+        var (owner, info) = Member(target, member);
         return info is FieldInfo field ? field.GetValue(owner) : ((PropertyInfo)info).GetValue(owner);
     }
+
+    static bool HasMember(GameObject target, string member) =>
+        target.GetComponents<Component>().Cast<object>().Append(target).Any(o => o.GetType().GetField(member, Members) != null || o.GetType().GetProperty(member, Members) != null);
 
     /// <summary>A field or property of the first component that has it, or of the object itself.</summary>
     static (object, MemberInfo) Member(GameObject target, string member)

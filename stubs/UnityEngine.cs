@@ -313,6 +313,7 @@ namespace UnityEngine
         public void Play(string stateName) => state = stateName;
         public void CrossFade(string stateName, float normalizedTransitionDuration) => state = stateName;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state);
+        internal object Parameter(string name) => parameters.TryGetValue(name, out var v) ? v : null;
     }
 
     public struct AnimatorStateInfo
