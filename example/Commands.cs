@@ -77,6 +77,7 @@ public class Commands
     static void Set(GameObject target, string member, string value)
     {
         var (owner, info) = Member(target, member);
+        if (info == null) throw new ArgumentException(target.name + " has no member " + member);
         if (info is FieldInfo field) field.SetValue(owner, Convert(value, field.FieldType));
         else ((PropertyInfo)info).SetValue(owner, Convert(value, ((PropertyInfo)info).PropertyType));
     }
@@ -87,16 +88,13 @@ public class Commands
         if (name == "Time" && member == "timeScale") return Time.timeScale;
         if (name == "Scene" && member == "name") return SceneManager.GetActiveScene().name;
         var target = Find(name);
-        var animator = target.GetComponent<Animator>();
-        if (animator != null && !HasMember(target, member)) return Engine.Parameter(animator, member);
         var (owner, info) = Member(target, member);
+        if (info == null && target.GetComponent<Animator>() is Animator animator) return Engine.Parameter(animator, member);
+        if (info == null) throw new ArgumentException(target.name + " has no member " + member);
         return info is FieldInfo field ? field.GetValue(owner) : ((PropertyInfo)info).GetValue(owner);
     }
 
-    static bool HasMember(GameObject target, string member) =>
-        target.GetComponents<Component>().Cast<object>().Append(target).Any(o => o.GetType().GetField(member, Members) != null || o.GetType().GetProperty(member, Members) != null);
-
-    /// <summary>A field or property of the first component that has it, or of the object itself.</summary>
+    /// <summary>A field or property of the first component that has it, or of the object itself; none: nulls.</summary>
     static (object, MemberInfo) Member(GameObject target, string member)
     {
         foreach (var owner in target.GetComponents<Component>().Cast<object>().Append(target))
@@ -104,7 +102,7 @@ public class Commands
             MemberInfo info = owner.GetType().GetField(member, Members) ?? (MemberInfo)owner.GetType().GetProperty(member, Members);
             if (info != null) return (owner, info);
         }
-        throw new ArgumentException(target.name + " has no member " + member);
+        return (null, null);
     }
 
     static object Convert(string value, Type type)
