@@ -110,7 +110,7 @@ public static class Scenes
         timer.gameTime = true;
 
         var securityCamera = WithAnimator("Security Camera");
-        var detection = Script<CameraDetectionScript>("Camera Detection");
+        var detection = Script<CameraDetectionScript>();
         detection.transform.SetParent(securityCamera.transform);
 
         var hack = Script<HackDoorScript>();
@@ -123,7 +123,7 @@ public static class Scenes
 
         // The keypad's trigger opens the code door on success (missions 11 to 13).
         var codeDoor = new GameObject("Code Door");
-        var keypadTrigger = Script<EnterCodeMinigameTriggerScript>("Keypad Trigger");
+        var keypadTrigger = Script<EnterCodeMinigameTriggerScript>();
         keypadTrigger.onCodeSuccess = new UnityEvent();
         keypadTrigger.onCodeSuccess.AddListener(() => codeDoor.SetActive(false));
         var keypad = Script<EnterCodeMinigameScript>();

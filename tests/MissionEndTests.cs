@@ -6,7 +6,7 @@ public class MissionEndTests : GameTest
     const string WrongCode = "call EnterCodeMinigameScript InputDigit 0";
 
     [Theory]
-    [InlineData(5, "You have been detected by Security Camera", "enter \"Security Camera/Camera Detection\"", "wait 2")]
+    [InlineData(5, "You have been detected by Security Camera", "enter \"Security Camera/CameraDetectionScript\"", "wait 2")]
     [InlineData(3, "You have been spotted, Mission Failed", "key L", "wait 1", "axis Vertical 1", "wait 2.1")]
     [InlineData(2, "You have been detected", "call GameplayManager OnPlayerDetection", "wait 1")]
     [InlineData(1, "", "call AnalogLockpickScript SetTriesRemaining", "call AnalogLockpickScript SetTriesRemaining", "call AnalogLockpickScript SetTriesRemaining", "wait 2")]
