@@ -276,7 +276,7 @@ namespace UnityEngine
             hitInfo = default;
             var d = direction.normalized;
             float best = float.MaxValue;
-            foreach (var c in Engine.Live.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>()))
+            foreach (var c in Engine.Active<Collider>())
             {
                 if (!c.enabled || c.isTrigger) continue;
                 var toCentre = c.transform.position + c.transform.rotation * c.center - origin;
