@@ -2,7 +2,6 @@
 // settings, audio, log, physics, Animator): not Unity, plain but doing what Unity does with them.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using StandIn;
 
 namespace UnityEngine
