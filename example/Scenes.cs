@@ -139,13 +139,11 @@ public static class Scenes
             laserSwitch.cutLasers.AddListener(() => laser.SetActive(false));
         }
 
-        // The locked door wakes first, so it is DoorsScript.instance; the lock-pick starts out
-        // pointing at the unlocked one.
+        // The locked door wakes first, so it is DoorsScript.instance.
         Door("Door", "Outside Openning Side", "Locked", new Vector3(50, 0, 0));
-        var unlockedDoor = Door("Door 2", "Inside Openning Side", "Untagged", new Vector3(60, 0, 0));
+        Door("Door 2", "Inside Openning Side", "Untagged", new Vector3(60, 0, 0));
         var lockpick = Script<AnalogLockpickScript>();
         lockpick.triesRemaining = 3;
-        lockpick.currDoor = unlockedDoor.gameObject;
         lockpick.leftRightLockpickMovementAnimator = WithAnimator("leftRightLockpickMovementAnimator").GetComponent<Animator>();
         lockpick.leftRightLockpickMovementAnimator.gameObject.AddComponent<DOTweenAnimation>().id = "Move Out Pick";
     }

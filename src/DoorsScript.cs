@@ -75,6 +75,7 @@ public class DoorsScript : MonoBehaviour
                 else
                 {
                     AnalogLockpickScript.instance.canControl = false;
+                    AnalogLockpickScript.instance.currDoor = this.gameObject;
                     OpenDoor();
                 }
 

@@ -166,7 +166,7 @@ public class EnemyAIScript : MonoBehaviour
             }
         }
 
-        if(GameManager.instance.selectedMission == 6 || GameManager.instance.selectedMission == 14 || GameManager.instance.selectedMission == 10)
+        if(GameManager.instance.selectedMission == 6 || GameManager.instance.selectedMission == 9 || GameManager.instance.selectedMission == 14 || GameManager.instance.selectedMission == 10)
         {
             // GetNextWaypoint advances the index before waiting. From the next frame this test
             // measures against the new point, so no second coroutine starts while that point is

@@ -45,10 +45,12 @@ public class GuardTests : GameTest
         Assert.Equal("1", Get("GameplayManager", "enemiesKilled"));
     }
 
-    [Fact]
-    public void GuardsPatrolBetweenTheirPointsInPatrolMissions()
+    [Theory]
+    [InlineData(6)]
+    [InlineData(9)]
+    public void GuardsPatrolBetweenTheirPointsInPatrolMissions(int mission)
     {
-        Start(6);
+        Start(mission);
         var guard = Object("Enemy").transform;
         var start = guard.position;
         Run("wait 0.9");

@@ -31,7 +31,9 @@ public class MinigameTests : GameTest
     [Fact]
     public void UnlockedDoorOpensThenClosesFiveSecondsLater()
     {
-        Start(2);
+        // The last door lock-picked swings the other way; this one opens by its own side.
+        Start(1);
+        Run(LockedDoor, "key E", "exit \"Door/Outside Openning Side\"");
         Run("enter \"Door 2/Inside Openning Side\"", "wait 0.1");
         Assert.False(Active("AnalogLockpickScript/openDoorButton"));
         Run("key E");
