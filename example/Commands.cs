@@ -1,4 +1,4 @@
-// The host's commands, one a line: wait, key, tap, axis, enter, exit, call, set, get, mission.
+// The host's commands, one a line: wait, key, tap, axis, enter, exit, call, set, get, mission, scene.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,7 +27,7 @@ public class Commands
         {
             Do(words);
         }
-        catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException)
+        catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException || e is InvalidCastException || e is OverflowException)
         {
             output.WriteLine("error: " + e.Message);
         }
@@ -47,6 +47,7 @@ public class Commands
             case "set": Set(Find(w[1]), w[2], w[3]); break;
             case "get": output.WriteLine(w[1] + " " + w[2] + " = " + Format(Get(w[1], w[2]))); break;
             case "mission": Scenes.Mission(int.Parse(w[1])); break;
+            case "scene": SceneManager.LoadScene(w[1]); Engine.Frame(); break;
             default: throw new ArgumentException("unknown command " + w[0]);
         }
     }
@@ -109,7 +110,11 @@ public class Commands
     {
         if (type == typeof(string)) return value;
         if (type.IsEnum) return Enum.Parse(type, value);
-        return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        if (!typeof(Object).IsAssignableFrom(type)) return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        // An object argument names an object, giving it or its component of that type.
+        if (value == "null") return null;
+        var target = Find(value);
+        return type == typeof(GameObject) ? target : target.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType) ?? throw new ArgumentException(value + " has no " + type.Name);
     }
 
     static string Format(object value)

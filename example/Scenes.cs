@@ -58,7 +58,10 @@ public static class Scenes
         if (scene == "Menu")
         {
             Script<GameManager>();
-            Script<SoundManager>();
+            var sound = Script<SoundManager>();
+            // The menu music plays on awake; in a reloaded menu it goes with SoundManager's copy.
+            sound.menuBGMusic = Child(sound.gameObject, "menuBGMusic").AddComponent<AudioSource>();
+            sound.menuBGMusic.Play();
             Script<AdsManager>();
             Script<MenuAds>();
         }

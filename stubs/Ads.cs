@@ -63,7 +63,10 @@ namespace admob
             Engine.Print("AdMob banner " + instanceName + ": " + size + " at " + position);
         }
 
-        public void removeBanner(string instanceName) => banners.Remove(instanceName);
+        public void removeBanner(string instanceName)
+        {
+            if (banners.Remove(instanceName)) Engine.Print("AdMob banner " + instanceName + " removed");
+        }
 
         /// <summary>Test only: an interstitial loads.</summary>
         public void GiveInterstitial() => interstitialReady = true;

@@ -68,8 +68,7 @@ public class AdsTests : GameTest
     public void LoadingScreenShowsItsBanner()
     {
         Start(null);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
-        Engine.Frame();
+        Run("scene Loading");
         Assert.Equal(AdPosition.BOTTOM_LEFT, Admob.Instance().banners["defaultBanner"].position);
     }
 
@@ -94,9 +93,7 @@ public class AdsTests : GameTest
     public void RewardedVideoWithNoNetworkShowsNoAds()
     {
         Start(null);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Mission Select");
-        Engine.Frame();
-        Run("call MissionSelectAds ViewAd");
+        Run("scene \"Mission Select\"", "call MissionSelectAds ViewAd");
         Assert.True(Trigger("MissionSelectAds/adsNotAvailable", "Show No Ads"));
         Assert.Equal(0, PlayerPrefs.GetInt("Cash"));
     }
@@ -122,14 +119,20 @@ public class AdsTests : GameTest
         Start(null);
         var label = Find<UnityEngine.UI.Text>("MenuAds/currentCashAvail");
         var sound = SoundManager.instance.hitSound;
-        // Cash-label overload and the one without: Unity Ads before AdMob.
+        // The overload without a cash label: Unity Ads before AdMob.
         Advertisement.GiveAd("rewardedVideo", ShowResult.Finished);
         Admob.Instance().GiveRewardedVideo();
-        Ads.ShowRewardedVideoAd(100, Find<Animator>("MenuAds/adsNotAvailable"), "No Ads", sound, null);
+        Run("call AdsManager ShowRewardedVideoAd 100 MenuAds/adsNotAvailable \"No Ads\" SoundManager/hitSound null");
         Assert.True(Printed("Unity Ads rewardedVideo shown: Finished"));
         Assert.True(Admob.Instance().isRewardedVideoReady());
         Assert.True(sound.isPlaying);
         Assert.Equal("", label.text);
+
+        // The cash-label overload: the same order.
+        Advertisement.GiveAd("rewardedVideo", ShowResult.Skipped);
+        Ads.ShowRewardedVideoAd(100, label, Find<Animator>("MenuAds/adsNotAvailable"), "No Ads", sound, null);
+        Assert.True(Printed("Unity Ads rewardedVideo shown: Skipped"));
+        Assert.True(Admob.Instance().isRewardedVideoReady());
 
         // The sounds-only overload: Heyzap before Unity Ads.
         HZIncentivizedAd.GiveAd();

@@ -14,10 +14,7 @@ public class SceneTests : GameTest
         var game = GameManager.instance;
         game.selectedMission = 4;
         game.completeAdCounter = 1;
-        SceneManager.LoadScene("Mission Select");
-        Engine.Frame();
-        SceneManager.LoadScene("Menu");
-        Engine.Frame();
+        Run("scene \"Mission Select\"", "scene Menu");
 
         Assert.Same(game, GameManager.instance);
         Assert.True(SoundManager.instance && AdsManager.instance);
@@ -37,6 +34,7 @@ public class SceneTests : GameTest
     {
         Start(null);
         Assert.True(admob.Admob.Instance().banners.ContainsKey("defaultBanner"));
+        Assert.True(SoundManager.instance.menuBGMusic.isPlaying);
         Scenes.Mission(2);
 
         var player = Object("PLAYER").transform;
@@ -45,6 +43,7 @@ public class SceneTests : GameTest
         Assert.Equal(spawn.forward, player.forward);
         Assert.Equal(Vector3.forward, GameplayManager.instance.cameraControllerRig.transform.forward);
         Assert.True(SoundManager.instance.gamePlayBGMusic.isPlaying);
+        Assert.False(SoundManager.instance.menuBGMusic.isPlaying);
         Assert.False(Active("GameplayManager/handTutorial"));
         Assert.True(Active("ItemsEnabler/level2Items"));
         Assert.False(Active("ItemsEnabler/level3Items"));
