@@ -58,7 +58,8 @@ public class EnterCodeMinigameScript : MonoBehaviour
 
     public void CheckEnteredCode()
     {
-        userEnteredCode = System.Convert.ToInt32(codeInputText.text);
+        // An empty entry reads as 0, which no code is, so it counts as wrong.
+        int.TryParse(codeInputText.text, out userEnteredCode);
 
         if (userEnteredCode == correctCode)
         {

@@ -83,11 +83,10 @@ public class GameplaySettingsManager : MonoBehaviour
     }
     public void SoundVolUp()
     {
-        // The check runs before the step, so a value at or just under 1 still takes a 0.1 step.
-        // The fill amount copies whatever volume results.
+        // The step stays within the listener's 0..1 range, and the fill amount copies the result.
         if (AudioListener.volume <= 1)
         {
-            AudioListener.volume += 0.1f;
+            AudioListener.volume = Mathf.Clamp01(AudioListener.volume + 0.1f);
             soundLevel.fillAmount = AudioListener.volume;
         }
     }
@@ -95,7 +94,7 @@ public class GameplaySettingsManager : MonoBehaviour
     {
         if (AudioListener.volume >= 0)
         {
-            AudioListener.volume -= 0.1f;
+            AudioListener.volume = Mathf.Clamp01(AudioListener.volume - 0.1f);
             soundLevel.fillAmount = AudioListener.volume;
         }
     }

@@ -402,10 +402,12 @@ public class HackDoorScript : MonoBehaviour
             }
             else
             {
-                // A wrong stop leaves the column halted and relabels the button "Start"; pressing
-                // again resumes it under the "Stop" label.
+                // A wrong stop halts the column, its pending step included, and relabels the button
+                // "Start"; pressing again resumes it under the "Stop" label.
                 if (columnOneDeactivated)
                 {
+                    StopCoroutine(coColumn1);
+                    canControlColumn1 = false;
                     hackButtons[0].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Start";
                     SoundManager.instance.incorrectCode.Play();
 
@@ -440,6 +442,8 @@ public class HackDoorScript : MonoBehaviour
             {
                 if (columnTwoDeactivated)
                 {
+                    StopCoroutine(coColumn2);
+                    canControlColumn2 = false;
                     hackButtons[1].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Start";
                     SoundManager.instance.incorrectCode.Play();
 
@@ -473,6 +477,8 @@ public class HackDoorScript : MonoBehaviour
             {
                 if (columnThreeDeactivated)
                 {
+                    StopCoroutine(coColumn3);
+                    canControlColumn3 = false;
                     hackButtons[2].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Start";
                     SoundManager.instance.incorrectCode.Play();
 
@@ -506,6 +512,8 @@ public class HackDoorScript : MonoBehaviour
             {
                 if (columnFourDeactivated)
                 {
+                    StopCoroutine(coColumn4);
+                    canControlColumn4 = false;
                     hackButtons[3].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Start";
                     SoundManager.instance.incorrectCode.Play();
 
@@ -539,6 +547,8 @@ public class HackDoorScript : MonoBehaviour
             {
                 if (columnFiveDeactivated)
                 {
+                    StopCoroutine(coColumn5);
+                    canControlColumn5 = false;
                     hackButtons[4].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Start";
                     SoundManager.instance.incorrectCode.Play();
 

@@ -1,3 +1,4 @@
+using ControlFreak2;
 using UnityEngine;
 
 public class HitboxScript : MonoBehaviour
@@ -19,11 +20,18 @@ public class HitboxScript : MonoBehaviour
         }
         else if(gameObject.name == "Hitbox Enemy" && other.gameObject.name == "HIT AREA PLAYER")
         {
-            // Before damage is applied, a hit on the player forces it out of crouch in both the
-            // animator and PlayerControl and resets hitNum and canHit.
+            // Before damage is applied, a hit on the player forces it out of crouch in the
+            // animator, PlayerControl, the capsule, the camera and the crouch button, as the run
+            // toggle does, and resets hitNum and canHit.
             other.gameObject.GetComponentInParent<Animator>().CrossFade("Hit Med",0);
             other.gameObject.GetComponentInParent<Animator>().SetBool("isCrouching", false);
             other.gameObject.GetComponentInParent<PlayerControl>().isCrouching = false;
+            PlayerControl player = other.gameObject.GetComponentInParent<PlayerControl>();
+            CapsuleCollider playerCol = player.GetComponent<CapsuleCollider>();
+            playerCol.center = new Vector3(playerCol.center.x, 0.94f, playerCol.center.z);
+            playerCol.height = 1.9f;
+            GameplayManager.instance.cameraControllerRig.AnchorOffset = new Vector3(GameplayManager.instance.cameraControllerRig.AnchorOffset.x, 2f, GameplayManager.instance.cameraControllerRig.AnchorOffset.z);
+            player.crouchStandBtn.GetComponent<TouchButtonSpriteAnimator>().spriteNeutral.sprite = player.crouchBtnSprite;
             other.gameObject.GetComponentInParent<PlayerControl>().hitNum = 0;
             other.gameObject.GetComponentInParent<PlayerControl>().canHit = true;
             other.gameObject.GetComponentInParent<PlayerScript>().DecreaseHealth();

@@ -73,7 +73,7 @@ public class PlayerControl : MonoBehaviour
 
             // Crouching lowers the camera anchor to 1.5 and shrinks the capsule to 1.32 high,
             // centred at 0.6; standing restores 2, 1.9 and 0.94. These pairs must stay in step
-            // with the run toggle below.
+            // with the run toggle below and with HitboxScript.
             if (isCrouching)
             {
                 GameplayManager.instance.cameraControllerRig.AnchorOffset = new Vector3(GameplayManager.instance.cameraControllerRig.AnchorOffset.x, 1.5f, GameplayManager.instance.cameraControllerRig.AnchorOffset.z);
