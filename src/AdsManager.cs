@@ -40,7 +40,7 @@ public class AdsManager : MonoBehaviour
     private AudioSource failedToAddCash;
     private int cashToAdd;
 
-    private bool firstRun;
+    private bool firstRunDone;
 
     private void Awake()
     {
@@ -351,9 +351,9 @@ public class AdsManager : MonoBehaviour
         string zone = "rewardedVideo";
 
         var options = new ShowOptions();
-        options.resultCallback = AdCallbackhanler;
+        options.resultCallback = AdCallbackHandler;
 
-        // Unity Ads grants cash only in AdCallbackhanler, and only when the result is Finished.
+        // Unity Ads grants cash only in AdCallbackHandler, and only when the result is Finished.
         // Skipped grants nothing.
         if (Advertisement.IsReady(zone))
         {
@@ -448,7 +448,7 @@ public class AdsManager : MonoBehaviour
         string zone = "rewardedVideo";
 
         var options = new ShowOptions();
-        options.resultCallback = AdCallbackhanler;
+        options.resultCallback = AdCallbackHandler;
 
         if (Advertisement.IsReady(zone))
         {
@@ -534,7 +534,7 @@ public class AdsManager : MonoBehaviour
 
         string zone  = "rewardedVideo";
         var options = new ShowOptions();
-        options.resultCallback = AdCallbackhanler;
+        options.resultCallback = AdCallbackHandler;
 
         if (Heyzap.HZIncentivizedAd.IsAvailable())
         {
@@ -594,7 +594,7 @@ public class AdsManager : MonoBehaviour
     /// <summary>
     /// Callback for Unity Ads results.
     /// </summary>
-    private void AdCallbackhanler(ShowResult result)
+    private void AdCallbackHandler(ShowResult result)
     {
         switch (result)
         {
@@ -666,7 +666,7 @@ public class AdsManager : MonoBehaviour
         // The wait gives the interstitial requested just above time to load before it is checked.
         yield return new WaitForSeconds(waitForAd);
 
-        if (firstRun == true)
+        if (firstRunDone == true)
         {
             ShowBannerAd(adPosition, adType);
 
@@ -683,7 +683,7 @@ public class AdsManager : MonoBehaviour
         }
         else
         {
-            firstRun = true;
+            firstRunDone = true;
             ShowBannerAd(adPosition, adType);
         }
     }

@@ -22,8 +22,8 @@ public class DoorsScript : MonoBehaviour
 
     [HideInInspector] [Header("****HINGE DOOR VARIABLES****")]
     public bool canOpen;
-    bool doorOpennedOutside;
-    bool doorOpennedInside;
+    bool doorOpenedOutside;
+    bool doorOpenedInside;
     public GameObject insideCollider;
     public GameObject outsideCollider;
 
@@ -109,15 +109,15 @@ public class DoorsScript : MonoBehaviour
             {
                 animatorTriggerName = "Open Hinge Door Outside";
                 doorAnimator.SetTrigger(animatorTriggerName);
-                doorOpennedOutside = true;
-                doorOpennedInside = false;
+                doorOpenedOutside = true;
+                doorOpenedInside = false;
             }
             else if (AnalogLockpickScript.instance.currDoor.name == "Inside Openning Side")
             {
                 animatorTriggerName = "Open Hinge Door Inside";
                 doorAnimator.SetTrigger(animatorTriggerName);
-                doorOpennedOutside = false;
-                doorOpennedInside = true;
+                doorOpenedOutside = false;
+                doorOpenedInside = true;
             }
         }
         StartCoroutine(CloseDoor());
@@ -132,15 +132,15 @@ public class DoorsScript : MonoBehaviour
         yield return new WaitForSeconds(5f);
         if (doorType == DoorType.HINGE)
         {
-            if (doorOpennedOutside)
+            if (doorOpenedOutside)
             {
-                doorOpennedOutside = false;
+                doorOpenedOutside = false;
                 animatorTriggerName = "Close Hinge Door Inside";
                 doorAnimator.SetTrigger(animatorTriggerName);
             }
-            else if (doorOpennedInside)
+            else if (doorOpenedInside)
             {
-                doorOpennedInside = false;
+                doorOpenedInside = false;
                 animatorTriggerName = "Close Hinge Door Outside";
                 doorAnimator.SetTrigger(animatorTriggerName);
             }
