@@ -107,8 +107,8 @@ public static class Scenes
         Script<ElementsAndPropsScript>();
         Script<ItemsEnabler>();
         var timer = Script<TimerScript>();
-        timer.levelTime = 300;
-        timer.pickLockTime = 30;
+        timer.levelTimeLeft = 300;
+        timer.pickLockTimeLeft = 30;
         timer.isTimeStarted = true;
         timer.gameTime = true;
 

@@ -16,11 +16,11 @@ public class TimerScript : MonoBehaviour
 
     public bool isTimeStarted;
     public bool gameTime;
-    public float levelTime;
+    public float levelTimeLeft;
 
     public bool isTimeStartedLockPick;
     public bool lockPickTime;
-    public float pickLockTime;
+    public float pickLockTimeLeft;
 
     void Start()
     {
@@ -34,8 +34,8 @@ public class TimerScript : MonoBehaviour
     {
         if (isTimeStarted && gameTime)
         {
-            levelTime = CountDown(levelTime, levelTimerText);
-            if (levelTime == 0)
+            levelTimeLeft = CountDown(levelTimeLeft, levelTimerText);
+            if (levelTimeLeft == 0)
             {
                 isTimeStarted = false;
                 TimeUp();
@@ -44,8 +44,8 @@ public class TimerScript : MonoBehaviour
 
         if (isTimeStartedLockPick && lockPickTime)
         {
-            pickLockTime = CountDown(pickLockTime, picklockTimerText);
-            if (pickLockTime == 0)
+            pickLockTimeLeft = CountDown(pickLockTimeLeft, picklockTimerText);
+            if (pickLockTimeLeft == 0)
             {
                 isTimeStartedLockPick = false;
                 TimeUp();
@@ -75,7 +75,7 @@ public class TimerScript : MonoBehaviour
     /// </summary>
     public void GetTimeLeft()
     {
-        GameplayManager.instance.timeLeft.text = FormatTime(levelTime);
+        GameplayManager.instance.timeLeft.text = FormatTime(levelTimeLeft);
     }
 
     string FormatTime(float time)
