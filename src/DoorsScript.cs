@@ -46,7 +46,7 @@ public class DoorsScript : MonoBehaviour
         {
             // A door counts as locked while outsideCollider carries the "Locked" tag, and only
             // then is the open prompt shown.
-            if (outsideCollider.gameObject.tag == "Locked")
+            if (outsideCollider.tag == "Locked")
             {
                 AnalogLockpickScript.instance.openDoorButton.SetActive(true);
             }
@@ -56,7 +56,7 @@ public class DoorsScript : MonoBehaviour
                 AnalogLockpickScript.instance.lockPickMinigame.SetActive(true);
                 AnalogLockpickScript.instance.openDoorButton.SetActive(false);
 
-                if (outsideCollider.gameObject.tag == "Locked")
+                if (outsideCollider.tag == "Locked")
                 {
                     AnalogLockpickScript.instance.targetEffectOpen.SetActive(false);
                     GameplayManager.instance.controlButtons.SetTrigger("Hide Controls");

@@ -58,7 +58,7 @@ public class EnemyAIScript : MonoBehaviour
             instance = this;
         }
 
-        playerCharacter = GameObject.FindGameObjectWithTag("Player").gameObject.transform;
+        playerCharacter = GameObject.FindGameObjectWithTag("Player").transform;
         animator = GetComponent<Animator>();
 
         if (patrolPoints.Length > 0)
@@ -185,7 +185,7 @@ public class EnemyAIScript : MonoBehaviour
             {
                 if(playerHidden == false)
                 {
-                    Vector3 dir = playerCharacter.transform.position - eye.position;
+                    Vector3 dir = playerCharacter.position - eye.position;
 
                     if (lookAt == true)
                     {
@@ -210,7 +210,7 @@ public class EnemyAIScript : MonoBehaviour
                     // Vector3.Angle gives 0 to 180, so only the upper bound matters. The reference
                     // leans 45° up from forward: a player level and straight ahead scores 45 and
                     // passes, one straight behind scores 135 and fails.
-                    float angleToPlayer = (Vector3.Angle(dir, Vector3.up + transform.forward));
+                    float angleToPlayer = Vector3.Angle(dir, Vector3.up + transform.forward);
 
                     if (angleToPlayer >= -90 && angleToPlayer <= 90)
                     {
@@ -220,7 +220,7 @@ public class EnemyAIScript : MonoBehaviour
                         // be an object named "PLAYER"; the tag is not checked.
                         if (Physics.Raycast(eye.position, new Vector3(dir.x, height, dir.z), out hit, 5f))
                         {
-                            Debug.DrawLine(eye.transform.position, hit.point, Color.red);
+                            Debug.DrawLine(eye.position, hit.point, Color.red);
 
                             if (hit.collider.gameObject.name == "PLAYER")
                             {
@@ -374,7 +374,7 @@ public class EnemyAIScript : MonoBehaviour
                 hitArea.SetActive(false);
                 isDead = true;
                 agent.enabled = false;
-                GetComponent<EnemyAIScript>().enabled = false;
+                enabled = false;
                 GetComponent<Collider>().enabled = false;
                 // This needs a child named "GameObject"; otherwise Find returns null and this line
                 // throws.

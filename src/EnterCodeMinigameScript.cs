@@ -76,7 +76,7 @@ public class EnterCodeMinigameScript : MonoBehaviour
             {
                 if(codeInputText.text == codesInHand[i].text)
                 {
-                    codesInHand[i].GetComponent<Text>().color = Color.red;
+                    codesInHand[i].color = Color.red;
                 }
             }
             StartCoroutine(CheckForCorrectIncorrect(false));

@@ -275,14 +275,14 @@ public class GameplayManager : MonoBehaviour
         blurNow = true;
         UnblurNow = false;
         // Making the blur image a raycast target keeps taps from reaching controls behind it.
-        blurBG.GetComponent<Image>().raycastTarget = true;
+        blurBG.raycastTarget = true;
     }
 
     public void DoUnblur()
     {
         blurNow = false;
         UnblurNow = true;
-        blurBG.GetComponent<Image>().raycastTarget = false;
+        blurBG.raycastTarget = false;
     }
 
     public void MissionUnpaused()

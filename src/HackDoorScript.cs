@@ -390,7 +390,7 @@ public class HackDoorScript : MonoBehaviour
                 hackButtons[0].transform.GetChild(0).GetComponent<Text>().text = "Hacked";
                 SoundManager.instance.correntCode.Play();
                 canControlColumn1 = false;
-                hackButtons[0].gameObject.transform.GetChild(0).gameObject.GetComponent<Text>().color = new Color(0f,1f,0f,1f);
+                hackButtons[0].transform.GetChild(0).GetComponent<Text>().color = new Color(0f,1f,0f,1f);
                 hackButtons[0].GetComponent<Image>().color = new Color(0f,1f,0f,1f);
                 locksRemaining++;
                 // Fires on the fifth success only; the button for each column is disabled after
@@ -408,13 +408,13 @@ public class HackDoorScript : MonoBehaviour
                 {
                     StopCoroutine(coColumn1);
                     canControlColumn1 = false;
-                    hackButtons[0].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Start";
+                    hackButtons[0].transform.GetChild(0).GetComponent<Text>().text = "Start";
                     SoundManager.instance.incorrectCode.Play();
 
                 }
                 else
                 {
-                    hackButtons[0].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Stop";
+                    hackButtons[0].transform.GetChild(0).GetComponent<Text>().text = "Stop";
                 }
             }
 
@@ -427,10 +427,10 @@ public class HackDoorScript : MonoBehaviour
             {
                 StopCoroutine(coColumn2);
                 hackButtons[1].interactable = false;
-                hackButtons[1].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Hacked";
+                hackButtons[1].transform.GetChild(0).GetComponent<Text>().text = "Hacked";
                 SoundManager.instance.correntCode.Play();
                 canControlColumn2 = false;
-                hackButtons[1].gameObject.transform.GetChild(0).gameObject.GetComponent<Text>().color = new Color(0f,1f,0f,1f);
+                hackButtons[1].transform.GetChild(0).GetComponent<Text>().color = new Color(0f,1f,0f,1f);
                 hackButtons[1].GetComponent<Image>().color = new Color(0f,1f,0f,1f);
                 locksRemaining++;
                 if(locksRemaining == 5){
@@ -444,13 +444,13 @@ public class HackDoorScript : MonoBehaviour
                 {
                     StopCoroutine(coColumn2);
                     canControlColumn2 = false;
-                    hackButtons[1].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Start";
+                    hackButtons[1].transform.GetChild(0).GetComponent<Text>().text = "Start";
                     SoundManager.instance.incorrectCode.Play();
 
                 }
                 else
                 {
-                    hackButtons[1].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Stop";
+                    hackButtons[1].transform.GetChild(0).GetComponent<Text>().text = "Stop";
                 }
             }
         }
@@ -462,10 +462,10 @@ public class HackDoorScript : MonoBehaviour
             {
                 StopCoroutine(coColumn3);
                 hackButtons[2].interactable = false;
-                hackButtons[2].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Hacked";
+                hackButtons[2].transform.GetChild(0).GetComponent<Text>().text = "Hacked";
                 SoundManager.instance.correntCode.Play();
                 canControlColumn3 = false;
-                hackButtons[2].gameObject.transform.GetChild(0).gameObject.GetComponent<Text>().color = new Color(0f,1f,0f,1f);
+                hackButtons[2].transform.GetChild(0).GetComponent<Text>().color = new Color(0f,1f,0f,1f);
                 hackButtons[2].GetComponent<Image>().color = new Color(0f,1f,0f,1f);
                 locksRemaining++;
                 if(locksRemaining == 5){
@@ -479,13 +479,13 @@ public class HackDoorScript : MonoBehaviour
                 {
                     StopCoroutine(coColumn3);
                     canControlColumn3 = false;
-                    hackButtons[2].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Start";
+                    hackButtons[2].transform.GetChild(0).GetComponent<Text>().text = "Start";
                     SoundManager.instance.incorrectCode.Play();
 
                 }
                 else
                 {
-                    hackButtons[2].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Stop";
+                    hackButtons[2].transform.GetChild(0).GetComponent<Text>().text = "Stop";
                 }
             }
         }
@@ -497,10 +497,10 @@ public class HackDoorScript : MonoBehaviour
             {
                 StopCoroutine(coColumn4);
                 hackButtons[3].interactable = false;
-                hackButtons[3].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Hacked";
+                hackButtons[3].transform.GetChild(0).GetComponent<Text>().text = "Hacked";
                 SoundManager.instance.correntCode.Play();
                 canControlColumn4 = false;
-                hackButtons[3].gameObject.transform.GetChild(0).gameObject.GetComponent<Text>().color = new Color(0f,1f,0f,1f);
+                hackButtons[3].transform.GetChild(0).GetComponent<Text>().color = new Color(0f,1f,0f,1f);
                 hackButtons[3].GetComponent<Image>().color = new Color(0f,1f,0f,1f);
                 locksRemaining++;
                 if(locksRemaining == 5){
@@ -514,13 +514,13 @@ public class HackDoorScript : MonoBehaviour
                 {
                     StopCoroutine(coColumn4);
                     canControlColumn4 = false;
-                    hackButtons[3].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Start";
+                    hackButtons[3].transform.GetChild(0).GetComponent<Text>().text = "Start";
                     SoundManager.instance.incorrectCode.Play();
 
                 }
                 else
                 {
-                    hackButtons[3].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Stop";
+                    hackButtons[3].transform.GetChild(0).GetComponent<Text>().text = "Stop";
                 }
             }
         }
@@ -532,10 +532,10 @@ public class HackDoorScript : MonoBehaviour
             {
                 StopCoroutine(coColumn5);
                 hackButtons[4].interactable = false;
-                hackButtons[4].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Hacked";
+                hackButtons[4].transform.GetChild(0).GetComponent<Text>().text = "Hacked";
                 SoundManager.instance.correntCode.Play();
                 canControlColumn5 = false;
-                hackButtons[4].gameObject.transform.GetChild(0).gameObject.GetComponent<Text>().color = new Color(0f,1f,0f,1f);
+                hackButtons[4].transform.GetChild(0).GetComponent<Text>().color = new Color(0f,1f,0f,1f);
                 hackButtons[4].GetComponent<Image>().color = new Color(0f,1f,0f,1f);
                 locksRemaining++;
                 if(locksRemaining == 5){
@@ -549,13 +549,13 @@ public class HackDoorScript : MonoBehaviour
                 {
                     StopCoroutine(coColumn5);
                     canControlColumn5 = false;
-                    hackButtons[4].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Start";
+                    hackButtons[4].transform.GetChild(0).GetComponent<Text>().text = "Start";
                     SoundManager.instance.incorrectCode.Play();
 
                 }
                 else
                 {
-                    hackButtons[4].gameObject.transform.GetChild(0).GetComponent<Text>().text = "Stop";
+                    hackButtons[4].transform.GetChild(0).GetComponent<Text>().text = "Stop";
                 }
             }
         }

@@ -126,7 +126,7 @@ public class PlayerControl : MonoBehaviour
         // frame, until AssassninateEnemy clears it. The enemy must be assigned before X is pressed.
         if(moveToAssassinatePoint)
         {
-            transform.LookAt(enemy.gameObject.transform.position);
+            transform.LookAt(enemy.transform.position);
             GetComponent<Animator>().SetTrigger("Walk Forward");
         }
 
@@ -186,8 +186,8 @@ public class PlayerControl : MonoBehaviour
         if (GameManager.instance.selectedMission == 2)
         {
             GameplayManager.instance.missionCompleteTrigger.SetActive(true);
-            GameplayManager.instance.missionCompleteTrigger.transform.position = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].transform.position;
-            GameplayManager.instance.missionCompleteTrigger.transform.rotation = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].transform.rotation;
+            GameplayManager.instance.missionCompleteTrigger.transform.position = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].position;
+            GameplayManager.instance.missionCompleteTrigger.transform.rotation = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].rotation;
         }
         else if (GameManager.instance.selectedMission == 3 && !cardPickedUp)
         {
@@ -197,14 +197,14 @@ public class PlayerControl : MonoBehaviour
         else if(GameManager.instance.selectedMission==3 && cardPickedUp)
         {
             GameplayManager.instance.enterDoorCodeTrigger.SetActive(true);
-            GameplayManager.instance.missionCompleteTrigger.transform.position = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].transform.position;
-            GameplayManager.instance.missionCompleteTrigger.transform.rotation = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].transform.rotation;
+            GameplayManager.instance.missionCompleteTrigger.transform.position = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].position;
+            GameplayManager.instance.missionCompleteTrigger.transform.rotation = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].rotation;
         }
         else if (GameManager.instance.selectedMission == 4 && HackDoorScript.instance.lockHacked)
         {
             GameplayManager.instance.missionCompleteTrigger.SetActive(true);
-            GameplayManager.instance.missionCompleteTrigger.transform.position = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].transform.position;
-            GameplayManager.instance.missionCompleteTrigger.transform.rotation = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].transform.rotation;
+            GameplayManager.instance.missionCompleteTrigger.transform.position = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].position;
+            GameplayManager.instance.missionCompleteTrigger.transform.rotation = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].rotation;
         }
         else if(GameManager.instance.selectedMission==6)
         {
@@ -215,8 +215,8 @@ public class PlayerControl : MonoBehaviour
         else if (GameManager.instance.selectedMission == 7)
         {
             GameplayManager.instance.missionCompleteTrigger.SetActive(true);
-            GameplayManager.instance.missionCompleteTrigger.transform.position = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].transform.position;
-            GameplayManager.instance.missionCompleteTrigger.transform.rotation = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].transform.rotation;
+            GameplayManager.instance.missionCompleteTrigger.transform.position = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].position;
+            GameplayManager.instance.missionCompleteTrigger.transform.rotation = GameplayManager.instance.missionCompleteSpots[GameManager.instance.selectedMission].rotation;
         }
     }
 
