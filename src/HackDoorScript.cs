@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Lock-picking minigame. Five columns of five numbers scroll one row every half second; stopping a
+/// Hacking minigame. Five columns of five numbers scroll one row every half second; stopping a
 /// column while its middle row shows that column's code marks it "Hacked". Once all five are
 /// hacked, the panel closes and the mission's reward is applied.
 /// </summary>
@@ -131,10 +131,10 @@ public class HackDoorScript : MonoBehaviour
         // checked again, so neighbours can still match.
         for (int i = 0; i < 5; i++)
         {
-            int temp = GenerateCodes(i);
-            if(i>0 && temp == correctCodes[i - 1])
+            int code = GenerateCodes(i);
+            if(i>0 && code == correctCodes[i - 1])
             {
-                temp = GenerateCodes(i);
+                GenerateCodes(i);
             }
         }
     }
@@ -390,8 +390,8 @@ public class HackDoorScript : MonoBehaviour
                 hackButtons[0].transform.GetChild(0).GetComponent<Text>().text = "Hacked";
                 SoundManager.instance.correntCode.Play();
                 canControlColumn1 = false;
-                hackButtons[0].transform.GetChild(0).GetComponent<Text>().color = new Color(0f,1f,0f,1f);
-                hackButtons[0].GetComponent<Image>().color = new Color(0f,1f,0f,1f);
+                hackButtons[0].transform.GetChild(0).GetComponent<Text>().color = Color.green;
+                hackButtons[0].GetComponent<Image>().color = Color.green;
                 locksRemaining++;
                 // Fires on the fifth success only; the button for each column is disabled after
                 // its success, so each column counts once.
@@ -430,8 +430,8 @@ public class HackDoorScript : MonoBehaviour
                 hackButtons[1].transform.GetChild(0).GetComponent<Text>().text = "Hacked";
                 SoundManager.instance.correntCode.Play();
                 canControlColumn2 = false;
-                hackButtons[1].transform.GetChild(0).GetComponent<Text>().color = new Color(0f,1f,0f,1f);
-                hackButtons[1].GetComponent<Image>().color = new Color(0f,1f,0f,1f);
+                hackButtons[1].transform.GetChild(0).GetComponent<Text>().color = Color.green;
+                hackButtons[1].GetComponent<Image>().color = Color.green;
                 locksRemaining++;
                 if(locksRemaining == 5){
                     Debug.Log("UNLOCKED");
@@ -465,8 +465,8 @@ public class HackDoorScript : MonoBehaviour
                 hackButtons[2].transform.GetChild(0).GetComponent<Text>().text = "Hacked";
                 SoundManager.instance.correntCode.Play();
                 canControlColumn3 = false;
-                hackButtons[2].transform.GetChild(0).GetComponent<Text>().color = new Color(0f,1f,0f,1f);
-                hackButtons[2].GetComponent<Image>().color = new Color(0f,1f,0f,1f);
+                hackButtons[2].transform.GetChild(0).GetComponent<Text>().color = Color.green;
+                hackButtons[2].GetComponent<Image>().color = Color.green;
                 locksRemaining++;
                 if(locksRemaining == 5){
                     Debug.Log("UNLOCKED");
@@ -500,8 +500,8 @@ public class HackDoorScript : MonoBehaviour
                 hackButtons[3].transform.GetChild(0).GetComponent<Text>().text = "Hacked";
                 SoundManager.instance.correntCode.Play();
                 canControlColumn4 = false;
-                hackButtons[3].transform.GetChild(0).GetComponent<Text>().color = new Color(0f,1f,0f,1f);
-                hackButtons[3].GetComponent<Image>().color = new Color(0f,1f,0f,1f);
+                hackButtons[3].transform.GetChild(0).GetComponent<Text>().color = Color.green;
+                hackButtons[3].GetComponent<Image>().color = Color.green;
                 locksRemaining++;
                 if(locksRemaining == 5){
                     Debug.Log("UNLOCKED");
@@ -535,8 +535,8 @@ public class HackDoorScript : MonoBehaviour
                 hackButtons[4].transform.GetChild(0).GetComponent<Text>().text = "Hacked";
                 SoundManager.instance.correntCode.Play();
                 canControlColumn5 = false;
-                hackButtons[4].transform.GetChild(0).GetComponent<Text>().color = new Color(0f,1f,0f,1f);
-                hackButtons[4].GetComponent<Image>().color = new Color(0f,1f,0f,1f);
+                hackButtons[4].transform.GetChild(0).GetComponent<Text>().color = Color.green;
+                hackButtons[4].GetComponent<Image>().color = Color.green;
                 locksRemaining++;
                 if(locksRemaining == 5){
                     Debug.Log("UNLOCKED");
