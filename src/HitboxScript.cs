@@ -25,15 +25,15 @@ public class HitboxScript : MonoBehaviour
             // toggle does, and resets hitNum and canHit.
             other.gameObject.GetComponentInParent<Animator>().CrossFade("Hit Med",0);
             other.gameObject.GetComponentInParent<Animator>().SetBool("isCrouching", false);
-            other.gameObject.GetComponentInParent<PlayerControl>().isCrouching = false;
             PlayerControl player = other.gameObject.GetComponentInParent<PlayerControl>();
+            player.isCrouching = false;
             CapsuleCollider playerCol = player.GetComponent<CapsuleCollider>();
             playerCol.center = new Vector3(playerCol.center.x, 0.94f, playerCol.center.z);
             playerCol.height = 1.9f;
             GameplayManager.instance.cameraControllerRig.AnchorOffset = new Vector3(GameplayManager.instance.cameraControllerRig.AnchorOffset.x, 2f, GameplayManager.instance.cameraControllerRig.AnchorOffset.z);
             player.crouchStandBtn.GetComponent<TouchButtonSpriteAnimator>().spriteNeutral.sprite = player.crouchBtnSprite;
-            other.gameObject.GetComponentInParent<PlayerControl>().hitNum = 0;
-            other.gameObject.GetComponentInParent<PlayerControl>().canHit = true;
+            player.hitNum = 0;
+            player.canHit = true;
             other.gameObject.GetComponentInParent<PlayerScript>().DecreaseHealth();
             SoundManager.instance.hitSound.Play();
         }else if (gameObject.name == "Hitbox Player Kick" && other.gameObject.name == "HIT AREA ENEMY")
